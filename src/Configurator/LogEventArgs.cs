@@ -1,0 +1,11 @@
+using System;
+
+namespace Mivatix.Slingshot.Configurator
+{
+    class LogEventArgs : EventArgs
+    {
+#region Properties
+        public string Data { get; set; }
+#endregion
+    }
+}

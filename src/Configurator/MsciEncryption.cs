@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Mivatix.Slingshot.Configurator
+{
+    class MsciEncryption
+    {
+        private static byte[] GetHash(string input)
+        {
+            var md5 = MD5.Create();
+            var inputBytes = Encoding.UTF8.GetBytes(input);
+            var hash = md5.ComputeHash(inputBytes);
+
+            return hash;
+        }
+
+        private static string AddPadding(string input)
+        {
+            var charsToPad = CharactersToPad(input);
+            var charstoAdd = charsToPad - input.Length;
+            for (var i = 0; i < charstoAdd; i++)
+            {
+                input += (char)0;
+            }
+
+            return input;
+        }
+
+        private static int CharactersToPad(string input)
+        {
+            int[] blockLenghts = { 16, 32, 64, 128, 256, 512, 1024, 2048, 4096 };
+            return blockLenghts.FirstOrDefault(bit => input.Length < bit);
+        }
+
+        public static string AesMd5Encrypt(string password, string clearValue)
+        {
+            var hashString = GetHash(password);
+
+            clearValue = AddPadding(clearValue);
+
+            var hashedRequest = GetHash(clearValue);
+            var stringBytes = Encoding.UTF8.GetBytes(clearValue);
+
+            var encryptedRequest = new byte[stringBytes.Length + hashedRequest.Length];
+            Buffer.BlockCopy(stringBytes, 0, encryptedRequest, 0, stringBytes.Length);
+            Buffer.BlockCopy(hashedRequest, 0, encryptedRequest, stringBytes.Length, hashedRequest.Length);
+
+            string encryptedBase64;
+
+            using (var rijndael = new RijndaelManaged())
+            {
+                rijndael.Key = hashString;
+                rijndael.Mode = CipherMode.ECB;
+
+                rijndael.BlockSize = 128;
+                rijndael.Padding = PaddingMode.Zeros;
+                var encryptor = rijndael.CreateEncryptor(rijndael.Key, null);
+                using (var ms = new MemoryStream())
+                {
+                    using (var cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write))
+                    {
+                        using (var sw = new BinaryWriter(cs))
+                        {
+                            sw.Write(encryptedRequest);
+                        }
+                        encryptedBase64 = Convert.ToBase64String(ms.ToArray());
+                    }
+                }
+            }
+            return encryptedBase64;
+        }
+
+        public static string AesMd5Decrypt(string password, string encryptedPassword)
+        {
+            byte[] k = GetHash(password);
+            var encryptedRequest = Convert.FromBase64String(encryptedPassword);
+            string stringEncryptedRequest; 
+
+            using (RijndaelManaged rijndael = new RijndaelManaged())
+            {
+                rijndael.Key = k;
+                rijndael.Mode = CipherMode.ECB;
+
+                rijndael.BlockSize = 128;
+                rijndael.Padding = PaddingMode.Zeros;
+                var decryptor = rijndael.CreateDecryptor(rijndael.Key, null);
+
+                
+                using (var ms = new MemoryStream())
+                {
+                    using (var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Write))
+                    {
+                        using (var sw = new BinaryWriter(cs))
+                        {
+                            sw.Write(encryptedRequest);
+                        }
+                        stringEncryptedRequest = Encoding.UTF8.GetString(ms.ToArray());
+                    }
+                }
+            }
+            var decodedPassword = stringEncryptedRequest.Substring(0, stringEncryptedRequest.Length - 16);
+            var control = stringEncryptedRequest.Substring(stringEncryptedRequest.Length - 16);
+            var hash = GetHash(decodedPassword);
+            if (string.Compare(control, Encoding.UTF8.GetString(hash), StringComparison.InvariantCulture) == 0)
+            {
+                SlingshotManager.LogResponse("[" + MethodBase.GetCurrentMethod().Name + "]: Decrypted hash and control has matches");
+            }
+            else
+            {
+                SlingshotManager.LogResponse("[" + MethodBase.GetCurrentMethod().Name + "]: Decrypted hash and control DO NOT MATCH", true);
+            }
+
+            return decodedPassword;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Mivatix.Slingshot.UDPReceive.Data
+{
+    class GPSInfo1 : dataobject
+    {
+        public int amount;
+        public string GPS;
+        public GPSInfo1(byte[] data, int pointer)
+        {
+            amount = System.BitConverter.ToUInt16(data, pointer);
+
+            GPS = "";
+            for (int i = pointer + 2; i < pointer + amount && i < data.Length; i++)
+            {
+                GPS += (char)data[i];
+            }
+            amount += 2;
+
+        }
+
+        public string toString()
+        {
+            return "\nGPS Information:\n" + GPS;
+        }
+
+        public string getName()
+        {
+            string name = this.GetType().Name;
+            return name;
+        }
+    }
+    class GPSInfo2 { }
+    class GPSInfo3 { }
+}

@@ -1,0 +1,8 @@
+namespace Mivatix.Slingshot.UDPReceive.Data
+{
+    public interface dataobject
+    {
+        string getName();
+        string toString();
+    }
+}
