@@ -298,6 +298,8 @@ namespace Mivatix.Slingshot
         }
         public void closeConnection()
         {            
+            _modem.DisconnectModem();
+            isConnected = false;
         }
         
         public bool writeToNand()
@@ -459,12 +461,14 @@ namespace Mivatix.Slingshot
 
         public static void LogResponse(string response)
         {
+            LogResponse(response, false);
         }
 
         
 
         public static void LogResponse(string response, bool logError)
         {
+            (logError ? Console.Error : Console.Out).WriteLine(response);
         }
 
         

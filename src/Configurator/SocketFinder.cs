@@ -26,7 +26,7 @@ namespace Mivatix.Slingshot.Configurator
                                              socketInfo.Port + " with ID " + socketInfo.Id);
             }
 
-            while (_threadCounter > 0)
+            while (_threadCounter > 0 || _connectableSocketId != 0)
             {
                 if (_connectableSocketId == 0)
                 {
@@ -80,7 +80,6 @@ namespace Mivatix.Slingshot.Configurator
                 }
                 else
                 {
-                    Interlocked.Decrement(ref _threadCounter);
                     if (_connectableSocketId != 0)
                         SlingshotManager.LogResponse(mName + "Connectable socket ID is " +
                                                      _connectableSocketId.ToString(CultureInfo.InvariantCulture));
@@ -91,6 +90,7 @@ namespace Mivatix.Slingshot.Configurator
                         SlingshotManager.LogResponse(mName + "Socket " + foundSocket.Ip + ":" + foundSocket.Port +
                                                      " with Id " + foundSocket.Id + " is available");
                     }
+                    Interlocked.Decrement(ref _threadCounter);
                 }
             }
         }
