@@ -165,7 +165,6 @@ namespace Mivatix.Slingshot
                 _progressPercent++;
                 LogResponse("Establishing connection");
                 isConnected = true;
-                isSierra = _modem.IsSierra;
                 if (!_modem.LoggedIn)
                 {
                     LogResponse("[ModemWorker]: Aren't logged in");
@@ -195,6 +194,7 @@ namespace Mivatix.Slingshot
                 }
                 
                 LogResponse("Established connection to field hub");
+                isSierra = _modem.IsSierra;
                 _progressPercent++;
 
                 // The watchdog is only set on non-Sierra modems. A false result is logged but does

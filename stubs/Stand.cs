@@ -1,9 +1,12 @@
 // Stand-ins for the hubs and the config server that the library talks to (devices and a
-// server, not rebuilt). Start one: dotnet run --project stubs -- bt [address] [port] [password]
+// server, not rebuilt). Start one: dotnet run --project stubs -- bt|msci [address] [port] [password]
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace Mivatix.Slingshot.Stubs
 {
@@ -15,9 +18,11 @@ namespace Mivatix.Slingshot.Stubs
             Func<int, string, string> arg = (i, fallback) => args.Length > i ? args[i] : fallback;
             if (mode == "bt")
                 new BtHub(arg(1, "127.0.0.1"), int.Parse(arg(2, "6070")), arg(3, ""), DataFile("bt-hub.txt")).Start();
+            else if (mode == "msci")
+                new MsciHub(arg(1, "127.0.0.2"), int.Parse(arg(2, "8088")), arg(3, ""), DataFile("msci-hub.txt")).Start();
             else
             {
-                Console.Error.WriteLine("usage: bt [address] [port] [password]");
+                Console.Error.WriteLine("usage: bt|msci [address] [port] [password]");
                 return;
             }
             Console.WriteLine(mode + " stand-in started; Ctrl+C stops it");
@@ -27,6 +32,33 @@ namespace Mivatix.Slingshot.Stubs
         public static string DataFile(string name)
         {
             return Path.Combine(AppContext.BaseDirectory, name);
+        }
+
+        // Answers each request on its own task until the listener is closed.
+        public static void Serve(HttpListener listener, Action<HttpListenerContext> answer)
+        {
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try { context = await listener.GetContextAsync(); }
+                    catch (Exception) { return; }
+                    _ = Task.Run(() =>
+                    {
+                        using (context.Response)
+                            answer(context);
+                    });
+                }
+            });
+        }
+
+        public static void Reply(HttpListenerResponse response, string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text);
+            response.ContentType = "text/xml";
+            response.OutputStream.Write(bytes, 0, bytes.Length);
         }
 
         // Reads "NAME=value" lines; the value is everything after the first '='.
