@@ -86,6 +86,7 @@ namespace Mivatix.Slingshot
             connectToSocket(ip);
 
             _fieldHubs = new FieldHubs();
+            new DownloadFile(_fieldHubs).InitiateDownload(FirmwareDirectory, ScriptsDirectory, FieldHubSubdir, BaseSubdir);
             if (_socket == null)
             {
                 _progressPercent = 1;

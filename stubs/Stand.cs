@@ -1,5 +1,6 @@
 // Stand-ins for the hubs and the config server that the library talks to (devices and a
 // server, not rebuilt). Start one: dotnet run --project stubs -- bt|msci [address] [port] [password]
+// or: dotnet run --project stubs -- config [address] [port] [folder]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,9 +21,11 @@ namespace Mivatix.Slingshot.Stubs
                 new BtHub(arg(1, "127.0.0.1"), int.Parse(arg(2, "6070")), arg(3, ""), DataFile("bt-hub.txt")).Start();
             else if (mode == "msci")
                 new MsciHub(arg(1, "127.0.0.2"), int.Parse(arg(2, "8088")), arg(3, ""), DataFile("msci-hub.txt")).Start();
+            else if (mode == "config")
+                new ConfigServer(arg(1, "127.0.0.1"), int.Parse(arg(2, "17680")), arg(3, DataFile("config-server"))).Start();
             else
             {
-                Console.Error.WriteLine("usage: bt|msci [address] [port] [password]");
+                Console.Error.WriteLine("usage: bt|msci [address] [port] [password], or config [address] [port] [folder]");
                 return;
             }
             Console.WriteLine(mode + " stand-in started; Ctrl+C stops it");
@@ -47,6 +50,8 @@ namespace Mivatix.Slingshot.Stubs
                     catch (Exception) { return; }
                     _ = Task.Run(() =>
                     {
+                        // One request a connection: a client never reuses one the stand-in closed.
+                        context.Response.KeepAlive = false;
                         using (context.Response)
                             answer(context);
                     });

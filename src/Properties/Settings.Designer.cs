@@ -12,5 +12,14 @@ namespace Mivatix.Slingshot.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://config-server.example:17680/ice_web/cfg_device.php?mstime=1392740521173&request=cfg_fh")]
+        public string UpdateListLocation {
+            get {
+                return ((string)(this["UpdateListLocation"]));
+            }
+        }
     }
 }

@@ -1,0 +1,20 @@
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Mivatix.Slingshot.Properties;
+
+namespace Mivatix.Slingshot.Tests
+{
+    internal static class ThisMachine
+    {
+        // Points the library's settings at the stand-ins on this machine before any test runs.
+        // SocketFinder's probes block pool threads while their connects complete on the pool, and
+        // the test runner and the stand-ins hold pool threads too: on a two-core machine the pool
+        // starts with two, and a probe could time out waiting for one.
+        [ModuleInitializer]
+        internal static void PointSettingsHere()
+        {
+            ThreadPool.SetMinThreads(16, 16);
+            Settings.Default["UpdateListLocation"] = "http://127.0.0.1:17680/ice_web/cfg_device.php?mstime=1392740521173&request=cfg_fh";
+        }
+    }
+}
