@@ -144,7 +144,7 @@ namespace Mivatix.Slingshot
             }
             else
             {
-                return "";
+                return isSierra ? AttributeNames.SierraBands[this.modemData.Band] : AttributeNames.BtBands[this.modemData.Band];
             }
         }
         public string GetCleanRoam()

@@ -41,29 +41,12 @@ namespace Mivatix.Slingshot
         private void SetupDefaultSockets()
         {
             int id = 1;
-            this._socketList = new List<SocketInfo>()
+            this._socketList = new List<SocketInfo>();
+            foreach (var socket in Settings.Default.DefaultSockets)
             {
-                new SocketInfo(){ Ip ="10.1.1.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="10.1.1.1",Port ="8088",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.111.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.0.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.13.31",Port ="8088",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.14.31",Port ="8088",Id = id++ },
-
-                new SocketInfo(){ Ip ="10.1.1.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="10.1.1.1",Port ="8088",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.111.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.0.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.13.31",Port ="8088",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.14.31",Port ="8088",Id = id++ },
-
-                new SocketInfo(){ Ip ="10.1.1.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="10.1.1.1",Port ="8088",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.111.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.0.1",Port ="6070",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.13.31",Port ="8088",Id = id++ },
-                new SocketInfo(){ Ip ="192.168.14.31",Port ="8088",Id = id++ }
-            };
+                var ipAndPort = socket.Split(':');
+                this._socketList.Add(new SocketInfo(){ Ip = ipAndPort[0], Port = ipAndPort[1], Id = id++ });
+            }
         }
 
         public void Start()

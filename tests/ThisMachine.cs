@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Mivatix.Slingshot.Properties;
@@ -14,6 +15,7 @@ namespace Mivatix.Slingshot.Tests
         internal static void PointSettingsHere()
         {
             ThreadPool.SetMinThreads(16, 16);
+            Settings.Default["DefaultSockets"] = new StringCollection { "127.0.0.1:6070", "127.0.0.1:8088" };
             Settings.Default["UpdateListLocation"] = "http://127.0.0.1:17680/ice_web/cfg_device.php?mstime=1392740521173&request=cfg_fh";
         }
     }

@@ -21,5 +21,14 @@ namespace Mivatix.Slingshot.Properties {
                 return ((string)(this["UpdateListLocation"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("<?xml version=\"1.0\" encoding=\"utf-16\"?>\r\n<ArrayOfString xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\">\r\n  <string>10.1.1.1:6070</string>\r\n  <string>10.1.1.1:8088</string>\r\n  <string>192.168.111.1:6070</string>\r\n  <string>192.168.0.1:6070</string>\r\n  <string>192.168.13.31:8088</string>\r\n  <string>192.168.14.31:8088</string>\r\n  <string>10.1.1.1:6070</string>\r\n  <string>10.1.1.1:8088</string>\r\n  <string>192.168.111.1:6070</string>\r\n  <string>192.168.0.1:6070</string>\r\n  <string>192.168.13.31:8088</string>\r\n  <string>192.168.14.31:8088</string>\r\n  <string>10.1.1.1:6070</string>\r\n  <string>10.1.1.1:8088</string>\r\n  <string>192.168.111.1:6070</string>\r\n  <string>192.168.0.1:6070</string>\r\n  <string>192.168.13.31:8088</string>\r\n  <string>192.168.14.31:8088</string>\r\n</ArrayOfString>")]
+        public global::System.Collections.Specialized.StringCollection DefaultSockets {
+            get {
+                return ((global::System.Collections.Specialized.StringCollection)(this["DefaultSockets"]));
+            }
+        }
     }
 }
