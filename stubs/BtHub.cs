@@ -8,7 +8,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace Mivatix.Slingshot.Stubs
 {
@@ -38,16 +37,7 @@ namespace Mivatix.Slingshot.Stubs
         public void Start()
         {
             _listener.Start();
-            Task.Run(async () =>
-            {
-                while (true)
-                {
-                    TcpClient client;
-                    try { client = await _listener.AcceptTcpClientAsync(); }
-                    catch (Exception) { return; }
-                    _ = Task.Run(() => Serve(client));
-                }
-            });
+            Stand.Accept(_listener.AcceptTcpClientAsync, Serve);
         }
 
         public void Stop()

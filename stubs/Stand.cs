@@ -37,25 +37,31 @@ namespace Mivatix.Slingshot.Stubs
             return Path.Combine(AppContext.BaseDirectory, name);
         }
 
-        // Answers each request on its own task until the listener is closed.
-        public static void Serve(HttpListener listener, Action<HttpListenerContext> answer)
+        // Hands each connection or request that next() brings to serve, on its own task, until
+        // the listener is closed.
+        public static void Accept<T>(Func<Task<T>> next, Action<T> serve)
         {
-            listener.Start();
             Task.Run(async () =>
             {
                 while (true)
                 {
-                    HttpListenerContext context;
-                    try { context = await listener.GetContextAsync(); }
+                    T item;
+                    try { item = await next(); }
                     catch (Exception) { return; }
-                    _ = Task.Run(() =>
-                    {
-                        // One request a connection: a client never reuses one the stand-in closed.
-                        context.Response.KeepAlive = false;
-                        using (context.Response)
-                            answer(context);
-                    });
+                    _ = Task.Run(() => serve(item));
                 }
+            });
+        }
+
+        public static void Serve(HttpListener listener, Action<HttpListenerContext> answer)
+        {
+            listener.Start();
+            Accept(listener.GetContextAsync, context =>
+            {
+                // One request a connection: a client never reuses one the stand-in closed.
+                context.Response.KeepAlive = false;
+                using (context.Response)
+                    answer(context);
             });
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Mivatix.Slingshot.Configurator;
 using Mivatix.Slingshot.Stubs;
 using Xunit;
@@ -10,8 +9,7 @@ namespace Mivatix.Slingshot.Tests
     // Jobs 1-10 and 16 against the BT hub stand-in on 127.0.0.1:6070.
     public class BtHubTests : IDisposable
     {
-        private static readonly string Password = (string)typeof(Modem)
-            .GetField("BlueTreePassword", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        private static readonly string Password = ThisMachine.ModemPassword("BlueTreePassword");
 
         private BtHub _hub;
         private readonly SlingshotManager _manager = new SlingshotManager();

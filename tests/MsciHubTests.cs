@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Mivatix.Slingshot.Configurator;
 using Mivatix.Slingshot.Stubs;
 using Xunit;
@@ -10,8 +9,7 @@ namespace Mivatix.Slingshot.Tests
     // password, the second one the library tries.
     public class MsciHubTests : IDisposable
     {
-        private static readonly string DefaultPassword = (string)typeof(Modem)
-            .GetField("SierraDefaultPassword", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        private static readonly string DefaultPassword = ThisMachine.ModemPassword("SierraDefaultPassword");
 
         private MsciHub _hub;
         private readonly SlingshotManager _manager = new SlingshotManager();

@@ -1,6 +1,8 @@
 using System.Collections.Specialized;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using Mivatix.Slingshot.Configurator;
 using Mivatix.Slingshot.Properties;
 
 namespace Mivatix.Slingshot.Tests
@@ -17,6 +19,12 @@ namespace Mivatix.Slingshot.Tests
             ThreadPool.SetMinThreads(16, 16);
             Settings.Default["DefaultSockets"] = new StringCollection { "127.0.0.1:6070", "127.0.0.1:8088" };
             Settings.Default["UpdateListLocation"] = "http://127.0.0.1:17680/ice_web/cfg_device.php?mstime=1392740521173&request=cfg_fh";
+        }
+
+        // A password that Modem.cs sends, as written there, for a stand-in to take.
+        internal static string ModemPassword(string constant)
+        {
+            return (string)typeof(Modem).GetField(constant, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
     }
 }

@@ -27,6 +27,11 @@ namespace Mivatix.Slingshot.Tests
             _hub.Stop();
         }
 
+        private static FieldHubs Listing(FieldHubInfo fieldHub)
+        {
+            return new FieldHubs { FHs = new List<FieldHubInfo> { fieldHub }, Bases = new List<FieldHubInfo>(), ErrorMessage = "" };
+        }
+
         private static Modem ModemFor(string model, FieldHubs fieldHubs)
         {
             ModemInfo.Model = model;
@@ -81,19 +86,11 @@ namespace Mivatix.Slingshot.Tests
         [Fact]
         public void ScriptIsUpdatedUnlessTheHubHasTheListedOrACompatibleVersion()
         {
-            var modem = ModemFor("BT-5830V2", new FieldHubs
+            var modem = ModemFor("BT-5830V2", Listing(new FieldHubInfo
             {
-                FHs = new List<FieldHubInfo>
-                {
-                    new FieldHubInfo
-                    {
-                        Model = "BT-5830V2", ScriptVersion = "BT5830-ATT-Script-R10-01152017",
-                        ValidScriptVersions = new[] { "BT5830-ATT-Script-R9-07202016" }
-                    }
-                },
-                Bases = new List<FieldHubInfo>(),
-                ErrorMessage = ""
-            });
+                Model = "BT-5830V2", ScriptVersion = "BT5830-ATT-Script-R10-01152017",
+                ValidScriptVersions = new[] { "BT5830-ATT-Script-R9-07202016" }
+            }));
 
             ModemInfo.Script = "";
             Assert.True(modem.NeedsScriptUpdate());
@@ -110,12 +107,7 @@ namespace Mivatix.Slingshot.Tests
         [Fact]
         public void ModelsAreCheckedAgainstTheBuiltInAndListedModels()
         {
-            var modem = ModemFor("BT-6800 ATT", new FieldHubs
-            {
-                FHs = new List<FieldHubInfo> { new FieldHubInfo { Model = "bt-7830", Wifi = true } },
-                Bases = new List<FieldHubInfo>(),
-                ErrorMessage = ""
-            });
+            var modem = ModemFor("BT-6800 ATT", Listing(new FieldHubInfo { Model = "bt-7830", Wifi = true }));
 
             Assert.True(modem.IsValidModem());
             Assert.True(modem.IsBaseStationModem());
