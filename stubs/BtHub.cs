@@ -61,11 +61,11 @@ namespace Mivatix.Slingshot.Stubs
                     var loggedIn = string.IsNullOrEmpty(_password);
                     send("\r\nWelcome to BlueTree Wireless\r\n" + (loggedIn ? "OK\r\n" : "Password:"));
                     string line;
-                    while ((line = reader.ReadLine()) != null)
+                    while ((line = reader.ReadLine()?.Trim()) != null)
                     {
                         if (!loggedIn)
                         {
-                            if (line.Trim() != _password)
+                            if (line != _password)
                             {
                                 send("\r\nInvalid password\r\n");
                                 return;
@@ -74,10 +74,10 @@ namespace Mivatix.Slingshot.Stubs
                             send("\r\nOK\r\n");
                             continue;
                         }
-                        if (line.Trim() == "")
+                        if (line == "")
                             continue;
                         bool reset;
-                        send(Answer(line.Trim(), out reset));
+                        send(Answer(line, out reset));
                         if (reset)
                             return;
                     }
