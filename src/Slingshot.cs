@@ -91,7 +91,8 @@ namespace Mivatix.Slingshot
 
 
 
-                modems.Add(_modem);
+                if (!modems.Contains(_modem))
+                    modems.Add(_modem);
                 if (updateList != null)
                 {
                     updateList();

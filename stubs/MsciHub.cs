@@ -1,12 +1,13 @@
 // Stand-in for a field hub that speaks MSCI (a device, not rebuilt): an HTTP server for POST /msci
-// with Basic authentication, holding the hub's values by id, each under its node name. Written
-// from SierraMsciHttp.cs and Modem.PopulateSierraXmlNodes alone.
+// with Basic authentication, holding the hub's values by id, each under its node name; a write
+// to an id it doesn't hold is refused. Written from SierraMsciHttp.cs and
+// Modem.PopulateSierraXmlNodes alone.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Text.RegularExpressions;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace Mivatix.Slingshot.Stubs
@@ -56,25 +57,40 @@ namespace Mivatix.Slingshot.Stubs
                 response.AddHeader("WWW-Authenticate", "Basic realm=\"msci\"");
                 return;
             }
-            string body;
+            XElement body;
             using (var reader = new StreamReader(context.Request.InputStream))
-                body = reader.ReadToEnd();
+            {
+                try
+                {
+                    body = XElement.Parse(reader.ReadToEnd());
+                }
+                catch (XmlException)
+                {
+                    response.StatusCode = 400;
+                    return;
+                }
+            }
             var answer = new XElement("readResponse");
             lock (_lock)
             {
-                foreach (Match data in Regex.Matches(body, "<data id=\"([^\"]*)\""))
+                foreach (var data in body.Descendants("data"))
                 {
+                    var id = (string)data.Attribute("id") ?? "";
                     KeyValuePair<string, string> value;
-                    if (_values.TryGetValue(data.Groups[1].Value, out value))
-                        answer.Add(new XElement(value.Key, new XAttribute("id", data.Groups[1].Value), value.Value));
+                    if (_values.TryGetValue(id, out value))
+                        answer.Add(new XElement(value.Key, new XAttribute("id", id), value.Value));
                 }
-                // SierraMsciHttp writes values as they are, unescaped: a value is the text between
-                // a node's tags.
-                var write = Regex.Match(body, "<write>(.*)</write>", RegexOptions.Singleline).Groups[1].Value;
-                foreach (Match node in Regex.Matches(write, "<(\\w+) id=\"([^\"]*)\"[^>]*>(.*?)</\\1>", RegexOptions.Singleline))
+                // A write to a setting that this hub doesn't hold is refused with an error node.
+                foreach (var node in body.Elements("write").Elements())
                 {
-                    _values[node.Groups[2].Value] = new KeyValuePair<string, string>(node.Groups[1].Value, node.Groups[3].Value);
-                    answer.Add(new XElement(node.Groups[1].Value, new XAttribute("id", node.Groups[2].Value), node.Groups[3].Value));
+                    var id = (string)node.Attribute("id") ?? "";
+                    if (!_values.ContainsKey(id))
+                    {
+                        answer.Add(new XElement("error", new XAttribute("id", id)));
+                        continue;
+                    }
+                    _values[id] = new KeyValuePair<string, string>(node.Name.LocalName, node.Value);
+                    answer.Add(new XElement(node.Name.LocalName, new XAttribute("id", id), node.Value));
                 }
             }
             // <reset/> is accepted; the values stay as they are.

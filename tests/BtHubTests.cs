@@ -14,9 +14,9 @@ namespace Mivatix.Slingshot.Tests
         private BtHub _hub;
         private readonly SlingshotManager _manager = new SlingshotManager();
 
-        private void StartHub(string password)
+        private void StartHub(string password, int port = 6070)
         {
-            _hub = new BtHub("127.0.0.1", 6070, password, Stand.DataFile("bt-hub.txt"));
+            _hub = new BtHub("127.0.0.1", port, password, Stand.DataFile("bt-hub.txt"));
             _hub.Start();
         }
 
@@ -63,6 +63,16 @@ namespace Mivatix.Slingshot.Tests
         }
 
         [Fact]
+        public void ConnectModemReachesAHubOnAPortAbove32767()
+        {
+            StartHub(Password, 46070);
+            var modem = new Modem(new FieldHubs(), new SocketInfo { Ip = "127.0.0.1", Port = "46070" });
+
+            Assert.True(modem.ConnectModem());
+            modem.DisconnectModem();
+        }
+
+        [Fact]
         public void ConnectWhereNothingListensIsNotConnected()
         {
             _manager.Connect("127.0.0.3");
@@ -93,11 +103,13 @@ namespace Mivatix.Slingshot.Tests
         }
 
         [Fact]
-        public void SetupApnIsReportedNext()
+        public void SetupApnIsReportedNextAndItsPasswordNeverLogged()
         {
-            Connected();
+            var modem = Connected();
 
-            Assert.True(_manager.setupApn("iot.example", "fielduser", "secret"));
+            var log = ThisMachine.Log(() => Assert.True(_manager.setupApn("iot.example", "fielduser", "secret")), modem);
+
+            Assert.DoesNotContain("secret", log);
 
             var info = _manager.getModemInfo();
             Assert.Equal(new[] { "iot.example", "fielduser", "secret" }, new[] { info.Apn, info.ApnUsername, info.ApnPassword });
@@ -127,11 +139,12 @@ namespace Mivatix.Slingshot.Tests
         }
 
         [Fact]
-        public void WifiInfoAndStateAreReportedNext()
+        public void WifiInfoAndStateAreReportedNextAndThePassphraseNeverLogged()
         {
             var modem = Connected();
 
-            Assert.True(modem.SetWifiInfo("Depot7", "new-phrase"));
+            var log = ThisMachine.Log(() => Assert.True(modem.SetWifiInfo("Depot7", "new-phrase")), modem);
+            Assert.DoesNotContain("new-phrase", log);
             Assert.True(modem.SetWifiState("Disable"));
 
             var info = _manager.getModemInfo();

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Mivatix.Slingshot.Configurator;
 using Mivatix.Slingshot.Stubs;
 using Xunit;
@@ -14,10 +17,15 @@ namespace Mivatix.Slingshot.Tests
         private MsciHub _hub;
         private readonly SlingshotManager _manager = new SlingshotManager();
 
+        private void StartHub(string password, string dataFile)
+        {
+            _hub = new MsciHub("127.0.0.2", 8088, password, dataFile);
+            _hub.Start();
+        }
+
         private ModemData Connected(string password)
         {
-            _hub = new MsciHub("127.0.0.2", 8088, password, Stand.DataFile("msci-hub.txt"));
-            _hub.Start();
+            StartHub(password, Stand.DataFile("msci-hub.txt"));
             _manager.Connect("127.0.0.2");
             Assert.True(_manager.isConnected);
             return _manager.getModemInfo();
@@ -59,15 +67,33 @@ namespace Mivatix.Slingshot.Tests
             Assert.True(_manager.setupApn("iot.example", "fielduser", "secret"));
             Assert.True(_manager.SettingBaudRate("57600"));
             Assert.True(_manager.SelectMode1("0", "09", "0"));
-            Assert.True(modem.SetWifiInfo("Depot7", "new-phrase"));
+            Assert.True(modem.SetWifiInfo("Depot7", "new&phrase<7>"));
             Assert.True(modem.SetWifiState("Disable"));
 
             var info = _manager.getModemInfo();
             Assert.Equal(new[] { "iot.example", "fielduser", "secret" }, new[] { info.Apn, info.ApnUsername, info.ApnPassword });
             Assert.Equal("57600", info.Baud);
             Assert.Equal(new[] { "09", "0" }, new[] { info.Band, info.Roam });
-            Assert.Equal(new[] { "Depot7", "new-phrase" }, new[] { info.WifiSsid, info.WifiPassword });
+            Assert.Equal(new[] { "Depot7", "new&phrase<7>" }, new[] { info.WifiSsid, info.WifiPassword });
             Assert.Equal("0", ModemInfo.WifiState);
+        }
+
+        [Fact]
+        public void AHubWithoutWifiClearsTheWifiStateAndRefusesWifiSettings()
+        {
+            Connected(DefaultPassword);
+            Assert.Equal("1", ModemInfo.WifiState);
+            _hub.Stop();
+            var dataFile = Path.GetTempFileName();
+            File.WriteAllLines(dataFile, File.ReadLines(Stand.DataFile("msci-hub.txt"))
+                .Where(line => !Regex.IsMatch(line, " (10408|4507|4606|10451)=")));
+            StartHub(DefaultPassword, dataFile);
+            File.Delete(dataFile);
+
+            Assert.False(_manager.getModemInfo().IsWifi);
+
+            Assert.Equal("", ModemInfo.WifiState);
+            Assert.False(_manager._modem.SetWifiInfo("Depot7", "new-phrase"));
         }
 
         [Fact]

@@ -39,10 +39,24 @@ namespace Mivatix.Slingshot.Tests
             Assert.Equal("89014103211118510720", ModemInfo.SimId);
             Assert.Equal("5551234567", ModemInfo.GetCleanPhone());
             Assert.Equal("16111715540", ModemInfo.ConvertEsnToInt("A1B2C3D4"));
+            Assert.Equal("12800000001", ModemInfo.ConvertEsnToInt("80000001"));
             Assert.Equal("BT-5600V2", ModemInfo.GetCleanModel());
             Assert.False(ModemInfo.ApnAble);
             ModemInfo.Model = "ES440";
             Assert.True(ModemInfo.ApnAble);
+        }
+
+        // The password that a bootstrap writes to an MSCI hub is encrypted (job 9).
+        [Fact]
+        public void AnMsciValueDecryptsToWhatWasEncryptedAndPassesItsHashCheck()
+        {
+            string value = null;
+
+            var log = ThisMachine.Log(() =>
+                value = MsciEncryption.AesMd5Decrypt("pass", MsciEncryption.AesMd5Encrypt("pass", "hub-passphrase")));
+
+            Assert.Equal("hub-passphrase", value);
+            Assert.Contains("matches", log);
         }
     }
 }

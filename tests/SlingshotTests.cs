@@ -7,7 +7,7 @@ namespace Mivatix.Slingshot.Tests
     public class SlingshotTests
     {
         [Fact]
-        public void StartFindsTheListeningHub()
+        public void StartFindsTheListeningHubAndListsItOnce()
         {
             var hub = new BtHub("127.0.0.1", 6070, "", Stand.DataFile("bt-hub.txt"));
             hub.Start();
@@ -18,8 +18,9 @@ namespace Mivatix.Slingshot.Tests
                 slingshot.updateList = () => updates++;
 
                 slingshot.Start();
+                slingshot.Start();
 
-                Assert.Equal(1, updates);
+                Assert.Equal(2, updates);
                 Assert.Equal("127.0.0.1", Assert.Single(slingshot.modems).SocketIp);
             }
             finally

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Specialized;
+using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -25,6 +27,30 @@ namespace Mivatix.Slingshot.Tests
         internal static string ModemPassword(string constant)
         {
             return (string)typeof(Modem).GetField(constant, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
+        // What the library logs, and what the modem shows in its UI log, while act runs.
+        internal static string Log(Action act, Modem modem = null)
+        {
+            var log = new StringWriter();
+            EventHandler show = (sender, e) => log.WriteLine(((LogEventArgs)e).Data);
+            var (oldOut, oldError) = (Console.Out, Console.Error);
+            Console.SetOut(log);
+            Console.SetError(log);
+            if (modem != null)
+                modem.SignalUiLog += show;
+            try
+            {
+                act();
+            }
+            finally
+            {
+                Console.SetOut(oldOut);
+                Console.SetError(oldError);
+                if (modem != null)
+                    modem.SignalUiLog -= show;
+            }
+            return log.ToString();
         }
     }
 }

@@ -1025,12 +1025,13 @@ private bool SetWifiInfoBt(string ssid, string passphrase)
     var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
     //Message to send
     var cmd = string.Format("AT+BWIFIAPM=\"{0}\",3,\"{1}\",0,\"g\",6,5", ssid, passphrase);
+    var logCmd = string.Format("AT+BWIFIAPM=\"{0}\",3,\"********\",0,\"g\",6,5", ssid);
 
     SlingshotManager.LogResponse(method + "Setting wifi info");
-    OnSignalUiLog(new LogEventArgs { Data = "Setting wifi info " + cmd });
+    OnSignalUiLog(new LogEventArgs { Data = "Setting wifi info " + logCmd });
 
     // Wi-Fi commands get a 60 ms sleep argument instead of the default 100.
-    var response = CommandAndResponse(cmd, 60);
+    var response = CommandAndResponse(cmd, 60, 10, logCmd);
     //Iterate through response to determine if OK is received
     if (response.ToList().Contains("OK") || response.ToList().Contains("OK\r"))
     {
@@ -1115,7 +1116,7 @@ public bool SetApnBt(string apn, string username, string password)
     SlingshotManager.LogResponse(method + "Setting APN with " + logCmd);
     OnSignalUiLog(new LogEventArgs {Data = "Setting APN"});
     //Issue command
-    var response = CommandAndResponse(cmd);
+    var response = CommandAndResponse(cmd, 100, 10, logCmd);
     //3 parts to AT+BCPNAC command.  Needs these to parse properly.  3rd part is username & is nothing.
 
     //Iterate through response to determine if OK is received
@@ -1373,8 +1374,8 @@ public bool WriteToNand()
             if (response.Length == 1 && response[0].Trim() == "")
             {
                 var responseMsg = "Cannot " + msg.ToLower();
-                SlingshotManager.LogResponse(method + responseMsg + " - " + cmd + " failed", true);
-                OnSignalUiLog(new LogEventArgs { Data = responseMsg + " - " + cmd });
+                SlingshotManager.LogResponse(method + responseMsg + " - " + (sensitiveCmd == "" ? cmd : sensitiveCmd) + " failed", true);
+                OnSignalUiLog(new LogEventArgs { Data = responseMsg + " - " + (sensitiveCmd == "" ? cmd : sensitiveCmd) });
                 return false;
             }
             return true;  
@@ -1791,6 +1792,7 @@ public bool WriteToNand()
             {
                 ModemInfo.WifiSsid = "";
                 ModemInfo.WifiPassword = "";
+                ModemInfo.WifiState = "";
             }
             //Get apn password
             ModemInfo.ApnPassword = _msci.GetInfoFromMsci(SierraXmlNodes["ApnPass"], out responseSuccess, "ApnPass");

@@ -298,7 +298,7 @@ namespace Mivatix.Slingshot.Configurator
             var esnint3 = Convert.ToInt32(bytes2And3, 16).ToString(System.Globalization.CultureInfo.CurrentCulture).PadLeft(3, '0');
             //Bytes 4-6
             var bytes4To6 = esn.Substring(2, esn.Length - 2);
-            var esnint2 = Convert.ToInt32(bytes4To6, 16).ToString(System.Globalization.CultureInfo.CurrentCulture);
+            var esnint2 = Convert.ToInt32(bytes4To6, 16).ToString(System.Globalization.CultureInfo.CurrentCulture).PadLeft(8, '0');
             return esnint3 + esnint2;
         }
 

@@ -78,7 +78,7 @@ namespace Mivatix.Slingshot.Configurator
         {
             byte[] k = GetHash(password);
             var encryptedRequest = Convert.FromBase64String(encryptedPassword);
-            string stringEncryptedRequest; 
+            byte[] decryptedRequest; 
 
             using (RijndaelManaged rijndael = new RijndaelManaged())
             {
@@ -98,14 +98,14 @@ namespace Mivatix.Slingshot.Configurator
                         {
                             sw.Write(encryptedRequest);
                         }
-                        stringEncryptedRequest = Encoding.UTF8.GetString(ms.ToArray());
+                        decryptedRequest = ms.ToArray();
                     }
                 }
             }
-            var decodedPassword = stringEncryptedRequest.Substring(0, stringEncryptedRequest.Length - 16);
-            var control = stringEncryptedRequest.Substring(stringEncryptedRequest.Length - 16);
+            var decodedPassword = Encoding.UTF8.GetString(decryptedRequest, 0, decryptedRequest.Length - 16);
+            var control = decryptedRequest.Skip(decryptedRequest.Length - 16);
             var hash = GetHash(decodedPassword);
-            if (string.Compare(control, Encoding.UTF8.GetString(hash), StringComparison.InvariantCulture) == 0)
+            if (control.SequenceEqual(hash))
             {
                 SlingshotManager.LogResponse("[" + MethodBase.GetCurrentMethod().Name + "]: Decrypted hash and control has matches");
             }
@@ -114,7 +114,7 @@ namespace Mivatix.Slingshot.Configurator
                 SlingshotManager.LogResponse("[" + MethodBase.GetCurrentMethod().Name + "]: Decrypted hash and control DO NOT MATCH", true);
             }
 
-            return decodedPassword;
+            return decodedPassword.TrimEnd((char)0);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Reflection;
+using System.Security;
 using System.Text;
 using System.Xml;
 
@@ -174,7 +175,7 @@ namespace Mivatix.Slingshot.Configurator
                         
                     }
 
-                    xml.Append(string.Format(node, kvp.Key.Key, kvp.Key.Value, kvp.Value, kvp.Key.Key));
+                    xml.Append(string.Format(node, kvp.Key.Key, kvp.Key.Value, SecurityElement.Escape(kvp.Value), kvp.Key.Key));
                 }
             }
 
@@ -355,7 +356,7 @@ namespace Mivatix.Slingshot.Configurator
             {
                 _msciXmlDocument.LoadXml(_msciXml);
                 _xmlNodeList = _msciXmlDocument.SelectNodes("/body/readResponse");
-                if (_xmlNodeList == null)
+                if (_xmlNodeList == null || _xmlNodeList.Count == 0)
                 {
                     return false;
                 }
@@ -382,7 +383,7 @@ namespace Mivatix.Slingshot.Configurator
 
             SlingshotManager.LogResponse(exceptionMessage + "Attempting to write value " + (_isSensitive ? "************" : xml));
 
-            var response = CommandAndResponse(xml, out responseSuccess);
+            var response = CommandAndResponse(xml, out responseSuccess, true);
 
             if (!responseSuccess)
             {

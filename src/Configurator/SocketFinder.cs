@@ -80,13 +80,11 @@ namespace Mivatix.Slingshot.Configurator
                 }
                 else
                 {
-                    if (_connectableSocketId != 0)
+                    if (Interlocked.CompareExchange(ref _connectableSocketId, foundSocket.Id, 0) != 0)
                         SlingshotManager.LogResponse(mName + "Connectable socket ID is " +
                                                      _connectableSocketId.ToString(CultureInfo.InvariantCulture));
                     else
                     {
-                        _connectableSocketId = foundSocket.Id;
-
                         SlingshotManager.LogResponse(mName + "Socket " + foundSocket.Ip + ":" + foundSocket.Port +
                                                      " with Id " + foundSocket.Id + " is available");
                     }

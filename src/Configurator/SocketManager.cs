@@ -63,7 +63,7 @@ namespace Mivatix.Slingshot.Configurator
                 {
                     _mySocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
-                    var p = Convert.ToInt16(port, 10);
+                    var p = Convert.ToInt32(port, 10);
                     var ip = IPAddress.Parse(ipAddress);
                     var iep = new IPEndPoint(ip, p);
                     _mySocket.Connect(iep);

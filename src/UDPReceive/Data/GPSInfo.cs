@@ -9,7 +9,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
             amount = System.BitConverter.ToUInt16(data, pointer);
 
             GPS = "";
-            for (int i = pointer + 2; i < pointer + amount && i < data.Length; i++)
+            for (int i = pointer + 2; i < pointer + 2 + amount && i < data.Length; i++)
             {
                 GPS += (char)data[i];
             }

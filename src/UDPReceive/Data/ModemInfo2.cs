@@ -13,7 +13,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
         public ModemInfo2(byte[] data, int pointer)
         {
             amount = System.BitConverter.ToUInt16(data, pointer);
-            List<string> temp = Helper.stringSplitter((Helper.memcpy(0, data, pointer + 2, amount)), amount);
+            List<string> temp = Helper.stringSplitter((Helper.memcpy(0, data, pointer + 6, amount - 4)), amount);
             while (temp.Count < 3) temp.Add("");
 
             modelId = data.Length >= pointer + 6 ? System.BitConverter.ToUInt32(data, pointer + 2) : 0;
