@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Mivatix.Slingshot.Tests
 {
-    // Jobs 1-10 and 16 against the BT hub stand-in on 127.0.0.1:6070.
+    // Connect, diagnostics, settings and the log against the BT hub stand-in on 127.0.0.1:6070.
     public class BtHubTests : IDisposable
     {
         private static readonly string Password = ThisMachine.ModemPassword("BlueTreePassword");

@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Mivatix.Slingshot.Tests
 {
-    // Jobs 1-7 and 9 against the MSCI hub stand-in on 127.0.0.2:8088, which takes the default
-    // password, the second one the library tries.
+    // Connect, diagnostics and settings against the MSCI hub stand-in on 127.0.0.2:8088, which
+    // takes the default password, the second one the library tries.
     public class MsciHubTests : IDisposable
     {
         private static readonly string DefaultPassword = ThisMachine.ModemPassword("SierraDefaultPassword");

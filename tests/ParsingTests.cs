@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Mivatix.Slingshot.Tests
 {
-    // The rules that read a BT hub's replies and clean the values in ModemInfo (job 2).
+    // The rules that read a BT hub's replies and clean the values in ModemInfo.
     public class ParsingTests
     {
         [Fact]
@@ -46,7 +46,7 @@ namespace Mivatix.Slingshot.Tests
             Assert.True(ModemInfo.ApnAble);
         }
 
-        // The password that a bootstrap writes to an MSCI hub is encrypted (job 9).
+        // The password that a bootstrap writes to an MSCI hub is encrypted.
         [Fact]
         public void AnMsciValueDecryptsToWhatWasEncryptedAndPassesItsHashCheck()
         {

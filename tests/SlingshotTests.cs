@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Mivatix.Slingshot.Tests
 {
-    // Job 13: Slingshot.Start probes the addresses of the DefaultSockets setting, here 127.0.0.1.
+    // Slingshot.Start probes the addresses of the DefaultSockets setting, here 127.0.0.1.
     public class SlingshotTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Mivatix.Slingshot.Tests
 {
-    // Jobs 11 and 12: the update list from the config server stand-in, and the decisions on it.
+    // The update list from the config server stand-in, and the decisions on it.
     public class UpdateTests : IDisposable
     {
         private const string FirmwareFile = "Firmware\\field_hub\\abt_4ravn3_bt6k.upd";

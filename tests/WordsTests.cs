@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Mivatix.Slingshot.Tests
 {
-    // Job 15: mode, band and roam in words.
+    // Mode, band and roam in words.
     public class WordsTests
     {
         [Fact]
