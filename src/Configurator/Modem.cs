@@ -176,22 +176,20 @@ namespace Mivatix.Slingshot.Configurator
             //new field hub added to list
             foreach (var fieldHubInfo in _fieldHubs.FHs.Where(fieldHubInfo => !WifiModels.Contains(fieldHubInfo.Model) && !NonWifiModels.Contains(fieldHubInfo.Model)))
             {
-                var fh = fieldHubInfo;
-                if (fh.Wifi)
+                if (fieldHubInfo.Wifi)
                 {
-                    WifiModels.Add(fh.Model.ToUpper());
+                    WifiModels.Add(fieldHubInfo.Model.ToUpper());
                 }
                 else
                 {
-                    NonWifiModels.Add(fh.Model.ToUpper());
+                    NonWifiModels.Add(fieldHubInfo.Model.ToUpper());
                 }
             }
             //Update base station firmware
             //new base added to list
             foreach (var fieldHubInfo in _fieldHubs.Bases.Where(fieldHubInfo => !BaseStationModels.Contains(fieldHubInfo.Model)))
             {
-                var base2 = fieldHubInfo;
-                BaseStationModels.Add(base2.Model.ToUpper());
+                BaseStationModels.Add(fieldHubInfo.Model.ToUpper());
             }
         }
 
@@ -208,11 +206,10 @@ namespace Mivatix.Slingshot.Configurator
             {
                 foreach (var fieldHub in _fieldHubs.FHs.Where(fieldHub => fieldHub.Model.ToUpper() == ModemInfo.GetCleanModel().ToUpper()))
                 {
-                    var fh = fieldHub;
                     // For Sierra the firmware is a version string taken straight from the list,
                     // and no file check applies. For BT it is a local file path, and the next
                     // match is tried if the file is missing.
-                    firmwareToUse = IsSierra ? fh.FirmwareVersion : SlingshotManager.FirmwareDirectory + SlingshotManager.FieldHubSubdir + Path.GetFileName(fh.FirmwareUrl);
+                    firmwareToUse = IsSierra ? fieldHub.FirmwareVersion : SlingshotManager.FirmwareDirectory + SlingshotManager.FieldHubSubdir + Path.GetFileName(fieldHub.FirmwareUrl);
                     if (!IsSierra && !File.Exists(firmwareToUse))
                     {
                         firmwareToUse = "";
@@ -230,10 +227,9 @@ namespace Mivatix.Slingshot.Configurator
             {
                 foreach (var fieldHub in _fieldHubs.Bases.Where(fieldHub => fieldHub.Model.ToUpper() == ModemInfo.GetCleanModel().ToUpper()))
                 {
-                    var fh = fieldHub;
                     // Base stations are always looked up as local files, even when IsSierra is
                     // true.
-                    firmwareToUse = SlingshotManager.FirmwareDirectory + SlingshotManager.BaseSubdir + Path.GetFileName(fh.FirmwareUrl);
+                    firmwareToUse = SlingshotManager.FirmwareDirectory + SlingshotManager.BaseSubdir + Path.GetFileName(fieldHub.FirmwareUrl);
                     if (!File.Exists(firmwareToUse))
                     {
                         firmwareToUse = "";
@@ -272,8 +268,7 @@ namespace Mivatix.Slingshot.Configurator
                 // model whose raw and clean forms differ can find firmware but no script.
                 foreach (var fieldHub in _fieldHubs.FHs.Where(fieldHub => fieldHub.Model.ToUpper() == ModemInfo.Model.ToUpper()))
                 {
-                    var fh = fieldHub;
-                    scriptToUse = SlingshotManager.ScriptsDirectory + SlingshotManager.FieldHubSubdir + Path.GetFileName(fh.ScriptUrl);
+                    scriptToUse = SlingshotManager.ScriptsDirectory + SlingshotManager.FieldHubSubdir + Path.GetFileName(fieldHub.ScriptUrl);
                     if (!File.Exists(scriptToUse))
                     {
                         scriptToUse = "";
@@ -291,8 +286,7 @@ namespace Mivatix.Slingshot.Configurator
             {
                 foreach (var fieldHub in _fieldHubs.Bases.Where(fieldHub => fieldHub.Model.ToUpper() == ModemInfo.Model.ToUpper()))
                 {
-                    var fh = fieldHub;
-                    scriptToUse = SlingshotManager.ScriptsDirectory + SlingshotManager.BaseSubdir + Path.GetFileName(fh.ScriptUrl);
+                    scriptToUse = SlingshotManager.ScriptsDirectory + SlingshotManager.BaseSubdir + Path.GetFileName(fieldHub.ScriptUrl);
                     if (!File.Exists(scriptToUse))
                     {
                         scriptToUse = "";
@@ -414,10 +408,9 @@ namespace Mivatix.Slingshot.Configurator
                 {
                     foreach (var fieldHub in _fieldHubs.FHs.Where(fieldHub => fieldHub.Model.ToUpper() == ModemInfo.GetCleanModel().ToUpper()))
                     {
-                        var fh = fieldHub;
                         // Compares only the first space-separated token of each version, so "1.2
                         // beta" matches "1.2 final".
-                        if (ModemInfo.Script.ToUpper().Split(' ')[0] == fh.ScriptVersion.ToUpper().Split(' ')[0])
+                        if (ModemInfo.Script.ToUpper().Split(' ')[0] == fieldHub.ScriptVersion.ToUpper().Split(' ')[0])
                         {
                             SlingshotManager.LogResponse(method + "Update NOT needed");
                             OnSignalUiLog(new LogEventArgs { Data = "Script update NOT required." });
@@ -425,7 +418,7 @@ namespace Mivatix.Slingshot.Configurator
                         }
                         // Unlike the check above, compatible versions must match the whole script
                         // string, ignoring case only.
-                        if (fh.ValidScriptVersions.Any(compatibleVersions => ModemInfo.Script.ToUpper() == compatibleVersions.ToUpper()))
+                        if (fieldHub.ValidScriptVersions.Any(compatibleVersions => ModemInfo.Script.ToUpper() == compatibleVersions.ToUpper()))
                         {
                             SlingshotManager.LogResponse(method + "Update NOT needed. Already has compatible version(" + ModemInfo.Script.ToUpper() + ")");
                             OnSignalUiLog(new LogEventArgs { Data = "Script update NOT required." });
@@ -438,14 +431,13 @@ namespace Mivatix.Slingshot.Configurator
                             _fieldHubs.Bases.Where(
                                 fieldHub => fieldHub.Model.ToUpper() == ModemInfo.GetCleanModel().ToUpper()))
                     {
-                        var fh = fieldHub;
-                        if (ModemInfo.Script.ToUpper().Split(' ')[0] == fh.ScriptVersion.ToUpper().Split(' ')[0])
+                        if (ModemInfo.Script.ToUpper().Split(' ')[0] == fieldHub.ScriptVersion.ToUpper().Split(' ')[0])
                         {
                             SlingshotManager.LogResponse(method + "Update NOT needed");
                             OnSignalUiLog(new LogEventArgs { Data = "Script update NOT required." });
                             return false;
                         }
-                        if (fh.ValidScriptVersions.Any(compatibleVersions => ModemInfo.Script.ToUpper() == compatibleVersions.ToUpper()))
+                        if (fieldHub.ValidScriptVersions.Any(compatibleVersions => ModemInfo.Script.ToUpper() == compatibleVersions.ToUpper()))
                         {
                             SlingshotManager.LogResponse(method + "Update NOT needed. Already has compatible version");
                             OnSignalUiLog(new LogEventArgs { Data = "Script update NOT required." });
@@ -492,9 +484,7 @@ namespace Mivatix.Slingshot.Configurator
         {
             var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             var model = ModemInfo.GetCleanModel().ToUpper();
-            bool found;
-
-            found = WifiModels.Contains(model) || NonWifiModels.Contains(model) ||
+            var found = WifiModels.Contains(model) || NonWifiModels.Contains(model) ||
                                   BaseStationModels.Contains(model);
             
             var result = string.Format("Model {0} is {1}in the list of valid field hubs", model,
@@ -886,7 +876,7 @@ private bool IssueResetBt()
         Thread.Sleep(Sleep1Second);
         // Returns true even after 60 s without a disconnect, so a timeout is not reported as a
         // failed reset.
-        if (stopWatch.ElapsedMilliseconds > 60000)
+        if (stopWatch.ElapsedMilliseconds > Wait60Seconds * Sleep1Second)
         {
             stopWatch.Stop();
             //Message to send
@@ -962,7 +952,7 @@ private bool SetBaudRateBt(string baud)
 
     var response = CommandAndResponse(cmd);
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK") || response.ToList().Contains("OK\r"))
+    if (response.Contains("OK") || response.Contains("OK\r"))
     {
         if (!WriteToNand())
         {
@@ -1033,7 +1023,7 @@ private bool SetWifiInfoBt(string ssid, string passphrase)
     // Wi-Fi commands get a 60 ms sleep argument instead of the default 100.
     var response = CommandAndResponse(cmd, 60, 10, logCmd);
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK") || response.ToList().Contains("OK\r"))
+    if (response.Contains("OK") || response.Contains("OK\r"))
     {
         if (!WriteToNand())
         {
@@ -1120,7 +1110,7 @@ public bool SetApnBt(string apn, string username, string password)
     //3 parts to AT+BCPNAC command.  Needs these to parse properly.  3rd part is username & is nothing.
 
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK"))
+    if (response.Contains("OK"))
     {
         return true;
     }
@@ -1182,7 +1172,7 @@ private bool SetWifiStateBt(string state)
     OnSignalUiLog(new LogEventArgs { Data = state + "ing Wi-Fi " + cmd });
     var response = CommandAndResponse(cmd, 60);
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK") || response.ToList().Contains("OK\r"))
+    if (response.Contains("OK") || response.Contains("OK\r"))
     {
         if (!WriteToNand())
         {
@@ -1252,7 +1242,7 @@ private bool SetModeBandRoamBt(string mode, string band, string roam)
     OnSignalUiLog(new LogEventArgs { Data = "Setting hub attributes " + cmd });   
     var response = CommandAndResponse(cmd);
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK") || response.ToList().Contains("OK\r"))
+    if (response.Contains("OK") || response.Contains("OK\r"))
     {
         if (!WriteToNand())
         {
@@ -1298,7 +1288,7 @@ public bool IssueFactoryDefault()
     OnSignalUiLog(new LogEventArgs { Data = "Issuing factory default " + cmd });   
     var response = CommandAndResponse(cmd);
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK") || response.ToList().Contains("OK\r"))
+    if (response.Contains("OK") || response.Contains("OK\r"))
     {
         return true;
     }
@@ -1319,9 +1309,9 @@ public bool WriteToNand()
     const string cmd = "AT&W";
     SlingshotManager.LogResponse(method + "Writing to nand");
     OnSignalUiLog(new LogEventArgs { Data = "Writing to nand " + cmd });   
-    var response = CommandAndResponse("AT&W");
+    var response = CommandAndResponse(cmd);
     //Iterate through response to determine if OK is received
-    if (response.ToList().Contains("OK"))
+    if (response.Contains("OK"))
     {
         return true;
     }
@@ -1512,7 +1502,7 @@ public bool WriteToNand()
                 }
                 // The limit is 150 s (UpdateRebootWait), although the log message reports
                 // Wait60Seconds.
-                if (stopWatch.ElapsedMilliseconds > 150000)
+                if (stopWatch.ElapsedMilliseconds > UpdateRebootWait * Sleep1Second)
                 {
                     SlingshotManager.LogResponse(method + "Waited for " + Wait60Seconds + " seconds before exiting loop");
                     break;
@@ -1553,11 +1543,11 @@ public bool WriteToNand()
             // Without a model nothing else can be identified, so the gather stops.
             if (!responseSuccess) return BtInformationReset();
 
-            var cmds2 =
+            var binitsCmds =
                 CommandAndResponse("at+binits?");
-            var cmds4 =
+            var bwifiapmCmds =
                 CommandAndResponse("at+bwifiapm?");
-            var cmds5 =
+            var bwifimdCmds =
                 CommandAndResponse("at+bwifimd?");
 
             //Firmware response is key to executing following command.  
@@ -1606,14 +1596,14 @@ public bool WriteToNand()
             ModemInfo.Apn = GetItemFromResponse(diagCmds, "APN", out responseSuccess);
             ModemInfo.RfModule = GetItemFromResponse(diagCmds, "RF", out responseSuccess);
 
-            var at6NAC =
+            var bcpnac =
                 GetItemFromResponse(diagCmds, "+BCPNAC", out responseSuccess);
-            ModemInfo.ApnUsername = GetItemFromNac(at6NAC, "username");
-            ModemInfo.ApnPassword = GetItemFromNac(at6NAC, "password");
+            ModemInfo.ApnUsername = GetItemFromNac(bcpnac, "username");
+            ModemInfo.ApnPassword = GetItemFromNac(bcpnac, "password");
 
             //Gather information from AT+BINITS
             //Gather information from AT+BCPNAC            
-            var binits = GetItemFromResponse(cmds2, "+BINITS", out responseSuccess);
+            var binits = GetItemFromResponse(binitsCmds, "+BINITS", out responseSuccess);
             ModemInfo.Mode = GetItemsFromModeBandRegion(binits, "mode");
             ModemInfo.Band = GetItemsFromModeBandRegion(binits, "band");
             ModemInfo.Roam = GetItemsFromModeBandRegion(binits, "roam");
@@ -1633,9 +1623,9 @@ public bool WriteToNand()
             {
                 //Wifi takes a little longer to respond.  Use bigger pause.
                 SocketManager.DoubleWaitTime = true;
-                ModemInfo.WifiState = GetItemFromResponse(cmds5, "+BWIFIMD", out responseSuccess);
+                ModemInfo.WifiState = GetItemFromResponse(bwifimdCmds, "+BWIFIMD", out responseSuccess);
 
-                var bwifiapm = GetItemFromResponse(cmds4, "+BWIFIAPM", out responseSuccess);
+                var bwifiapm = GetItemFromResponse(bwifiapmCmds, "+BWIFIAPM", out responseSuccess);
                 // The second condition repeats the first for a whitespace reply. An empty Wi-Fi
                 // reply gives empty SSID and password.
                 if (string.IsNullOrEmpty(bwifiapm) || bwifiapm.Trim().Length == 0)
@@ -1962,9 +1952,8 @@ public bool WriteToNand()
                     modeSplit = modemResponse.Split(new[] { @"SELRAT=" }, StringSplitOptions.RemoveEmptyEntries);
                     if (modeSplit.Count() > 1)
                     {
-                        var u = modeSplit[1].Split(';')[0].Replace("\"", "");
+                        results = modeSplit[1].Split(';')[0].Replace("\"", "");
                         int tempInt;
-                        results = u;
                         // A non-numeric SELRAT value becomes "".
                         if (!int.TryParse(results, out tempInt))
                         {
@@ -1978,8 +1967,7 @@ public bool WriteToNand()
                     modeSplit = modemResponse.Split(new[] { "PRLREGION\"," }, StringSplitOptions.RemoveEmptyEntries);
                     if (modeSplit.Count() > 1)  //Split fails
                     {
-                        var u = modeSplit[1].Split(';')[0];
-                        results = u;
+                        results = modeSplit[1].Split(';')[0];
                     }
                     else
                         results = "";
@@ -1988,8 +1976,7 @@ public bool WriteToNand()
                     modeSplit = modemResponse.Split(new[] { @"^SYSCONFIG=" }, StringSplitOptions.RemoveEmptyEntries);
                     if (modeSplit.Count() > 1)
                     {
-                        var u = modeSplit[1];
-                        modeSplit = u.Split(new[] {','});
+                        modeSplit = modeSplit[1].Split(new[] {','});
                         // Roam is the third of exactly four SYSCONFIG fields, e.g. "16,3,1,4"
                         // gives "1". Any other count gives "".
                         results = modeSplit.Count() == 4 ? modeSplit[2] : "";
