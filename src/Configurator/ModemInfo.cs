@@ -108,14 +108,14 @@ namespace Mivatix.Slingshot.Configurator
         /// </summary>
         public static string GetCleanModel()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 return string.IsNullOrEmpty(Model) ? "" : Model.Split(' ')[0].Trim();
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Model is " + Model + ": " + ex.Message, true);
+                SlingshotManager.LogResponse(method + "Model is " + Model + ": " + ex.Message, true);
                 return "";
             }
         }
@@ -126,7 +126,7 @@ namespace Mivatix.Slingshot.Configurator
         /// </summary>
         public static string GetCleanNetwork()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 //Network can still be blank if model parsing had any errors earlier. 
@@ -135,13 +135,11 @@ namespace Mivatix.Slingshot.Configurator
                     return "";
 
                 var networkInModel = Model.Split(' ').Length > 1 ? Model.Split(' ')[1] : "";
-                var result = Network == "" ? networkInModel : Network.Replace(",", "").Trim();
-                
-                return result;
+                return Network == "" ? networkInModel : Network.Replace(",", "").Trim();
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Model is " + Model + " and Network is " + Network + ": " + ex.Message, true);
+                SlingshotManager.LogResponse(method + "Model is " + Model + " and Network is " + Network + ": " + ex.Message, true);
                 return "";
             }
         }
@@ -151,14 +149,14 @@ namespace Mivatix.Slingshot.Configurator
         /// </summary>
         public static string GetCleanWan()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 return Wan.Length == 0 ? "" : Wan.Split(',')[0].Trim();
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "WAN is " + Wan + ": " + ex.Message, true);
+                SlingshotManager.LogResponse(method + "WAN is " + Wan + ": " + ex.Message, true);
                 return "";
             }
 
@@ -173,7 +171,7 @@ namespace Mivatix.Slingshot.Configurator
         /// </example>
         public static string GetCleanAppFirmware()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 // If is Sierra, change to the new Sierra firmware management. GetCleanAppFirmware is used to
@@ -188,7 +186,7 @@ namespace Mivatix.Slingshot.Configurator
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + FirmwareFile + " in question: " + ex.Message, true);
+                SlingshotManager.LogResponse(method + FirmwareFile + " in question: " + ex.Message, true);
                 return "";
             }
         }
@@ -205,14 +203,14 @@ namespace Mivatix.Slingshot.Configurator
         /// </example>
         public static string GetCleanFirmware()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 return Firmware.Length == 0 ? "" : Firmware.Split(' ')[0].Trim();
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Firmware is " + Firmware + ": " + ex.Message, true);
+                SlingshotManager.LogResponse(method + "Firmware is " + Firmware + ": " + ex.Message, true);
                 return "";
             }
         }
@@ -226,14 +224,14 @@ namespace Mivatix.Slingshot.Configurator
         /// </example>
         public static string GetCleanAppScript()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 return ScriptFile.Length == 0 ? "" : ScriptFile.Split('\\')[2].Replace(".upd", "");
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Script file is " + ScriptFile + ": " + ex.Message, true);
+                SlingshotManager.LogResponse(method + "Script file is " + ScriptFile + ": " + ex.Message, true);
                 return "";
             }
         }

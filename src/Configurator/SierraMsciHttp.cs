@@ -38,13 +38,13 @@ namespace Mivatix.Slingshot.Configurator
         /// <param name="password">Password for login</param>
         public SierraMsciHttp(string url, string username, string[] password)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             
             _msciUrl = url;
             _msciUsername = username;
             _msciPassword = password;
             
-            SlingshotManager.LogResponse(exceptionMessage + "Initializing MSCI configuration to url");
+            SlingshotManager.LogResponse(method + "Initializing MSCI configuration to url");
         }
 
         /// <summary>
@@ -66,10 +66,10 @@ namespace Mivatix.Slingshot.Configurator
         /// <returns>String with information if Success, string empty if not</returns>
         public string GetInfoFromMsci(KeyValuePair<string, string> nodeToFind, out bool responseSuccess, string attribute)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             responseSuccess = false;
 
-            SlingshotManager.LogResponse(exceptionMessage + "Searching for " + attribute + "(" + nodeToFind.Key + "/ID " + nodeToFind.Value + ") in XML");
+            SlingshotManager.LogResponse(method + "Searching for " + attribute + "(" + nodeToFind.Key + "/ID " + nodeToFind.Value + ") in XML");
 
             foreach (XmlNode node in _nodesOfInterest.ChildNodes)
             {
@@ -77,12 +77,12 @@ namespace Mivatix.Slingshot.Configurator
                                                 node.Attributes["id"].Value == nodeToFind.Value))
                 {
                     responseSuccess = true;
-                    SlingshotManager.LogResponse(exceptionMessage + "Value of " + node.InnerText + " retrieved");
+                    SlingshotManager.LogResponse(method + "Value of " + node.InnerText + " retrieved");
                     return node.InnerText;
                 }
             }
 
-            SlingshotManager.LogResponse(exceptionMessage + "Value not retrieved");
+            SlingshotManager.LogResponse(method + "Value not retrieved");
 
             return "";
         }
@@ -108,9 +108,9 @@ namespace Mivatix.Slingshot.Configurator
 
         public bool LoadMsciDocument(string xml, bool isSensitive)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
-            SlingshotManager.LogResponse(exceptionMessage + "Attempting to receive MSCI XML");
+            SlingshotManager.LogResponse(method + "Attempting to receive MSCI XML");
 
             _xml = string.IsNullOrEmpty(xml) ? GenerateDiagnosticsXml() : xml;
             _isSensitive = isSensitive;
@@ -119,7 +119,7 @@ namespace Mivatix.Slingshot.Configurator
 
             if (!SetupXmlNodes())
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Could not set up xml nodes", true);
+                SlingshotManager.LogResponse(method + "Could not set up xml nodes", true);
                 return false;
             }
 
@@ -198,14 +198,14 @@ namespace Mivatix.Slingshot.Configurator
         //Encrypts passord with id 5003 in any xml according to sent password in Sierra Wireless
         private string MsciPassword(string password)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             try
             {
                 return MsciEncryption.AesMd5Encrypt(_msciPasswordInUse, password);
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Error comparing versions - " + ex.Message);
+                SlingshotManager.LogResponse(method + "Error comparing versions - " + ex.Message);
                 return password;
             }
         }
@@ -230,9 +230,9 @@ namespace Mivatix.Slingshot.Configurator
         /// <returns></returns>
         private string CommandAndResponse(string xml, out bool responseSuccess, bool isWriting)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
-            SlingshotManager.LogResponse(exceptionMessage + "Sending data " + ( _isSensitive ? "************" : xml));
+            SlingshotManager.LogResponse(method + "Sending data " + ( _isSensitive ? "************" : xml));
             responseSuccess = false;
 
             try
@@ -250,12 +250,12 @@ namespace Mivatix.Slingshot.Configurator
                         {
                             if (!response.ToLower().Contains("<error"))
                             {
-                                SlingshotManager.LogResponse(exceptionMessage + "Clean XML response received from Sierra");
+                                SlingshotManager.LogResponse(method + "Clean XML response received from Sierra");
                                 responseSuccess = true;
                             }
                             else
                             {
-                                SlingshotManager.LogResponse(exceptionMessage + "Error node noticed in XML response from Sierra");
+                                SlingshotManager.LogResponse(method + "Error node noticed in XML response from Sierra");
                             }
                         }
                         else
@@ -272,7 +272,7 @@ namespace Mivatix.Slingshot.Configurator
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Could not write " + (_isSensitive ? "************" : xml) + "Error: " + ex.Message);
+                SlingshotManager.LogResponse(method + "Could not write " + (_isSensitive ? "************" : xml) + "Error: " + ex.Message);
                 return "";
             }
         }
@@ -320,36 +320,36 @@ namespace Mivatix.Slingshot.Configurator
 
         private string GetMsciXmlData()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
-            SlingshotManager.LogResponse(_msciPasswordInUse.Contains("#") ? exceptionMessage + "Sending Slingshot Sierra password" : exceptionMessage + "Sending default Sierra password");
-            SlingshotManager.LogResponse(exceptionMessage + "WebClient initialized. Attempting to get XML using " + _xml);
+            SlingshotManager.LogResponse(_msciPasswordInUse.Contains("#") ? method + "Sending Slingshot Sierra password" : method + "Sending default Sierra password");
+            SlingshotManager.LogResponse(method + "WebClient initialized. Attempting to get XML using " + _xml);
 
             bool responseSuccess;
             var xmlResponse = CommandAndResponse(_xml, out responseSuccess);
             if (!responseSuccess)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Error getting data from MSCI. Response received " + xmlResponse, true);
+                SlingshotManager.LogResponse(method + "Error getting data from MSCI. Response received " + xmlResponse, true);
                 return "";
             }
-            SlingshotManager.LogResponse(exceptionMessage + "Response received " + xmlResponse );
+            SlingshotManager.LogResponse(method + "Response received " + xmlResponse );
             return xmlResponse;
         }
 
         private bool SetupXmlNodes()
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
             if (string.IsNullOrEmpty(_msciXml))
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Empty message received from MSCI", true);
+                SlingshotManager.LogResponse(method + "Empty message received from MSCI", true);
                 return false;
             }
 
             //XML needs headers or this will not fail, but will return null all the time
             if (!_msciXml.StartsWith("<?xml"))
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Adding XML headers");
+                SlingshotManager.LogResponse(method + "Adding XML headers");
                 _msciXml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" + _msciXml;
             }
             try
@@ -361,12 +361,12 @@ namespace Mivatix.Slingshot.Configurator
                     return false;
                 }
                 _nodesOfInterest = _xmlNodeList[0];
-                SlingshotManager.LogResponse(exceptionMessage + "Loaded XML in memory and extracted nodes for enumeration");
+                SlingshotManager.LogResponse(method + "Loaded XML in memory and extracted nodes for enumeration");
                 return true;
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Caught exception: " + ex.Message, true);
+                SlingshotManager.LogResponse(method + "Caught exception: " + ex.Message, true);
                 return false;
             }
         }
@@ -379,19 +379,19 @@ namespace Mivatix.Slingshot.Configurator
         /// <returns></returns>
         private string WriteToMsci(string xml, out bool responseSuccess)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
-            SlingshotManager.LogResponse(exceptionMessage + "Attempting to write value " + (_isSensitive ? "************" : xml));
+            SlingshotManager.LogResponse(method + "Attempting to write value " + (_isSensitive ? "************" : xml));
 
             var response = CommandAndResponse(xml, out responseSuccess, true);
 
             if (!responseSuccess)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Failed to write data. Response received " + (_isSensitive ? "************" : response), true);
+                SlingshotManager.LogResponse(method + "Failed to write data. Response received " + (_isSensitive ? "************" : response), true);
                 return "";
             }
 
-            SlingshotManager.LogResponse(exceptionMessage + "Data written. Response received " + (_isSensitive ? "************" : response));
+            SlingshotManager.LogResponse(method + "Data written. Response received " + (_isSensitive ? "************" : response));
             return response;
         }
     }

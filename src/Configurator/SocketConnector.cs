@@ -15,7 +15,7 @@ namespace Mivatix.Slingshot.Configurator
         /// <returns>True if it is possible to connect to port/ip, false if not</returns>
         public bool SocketAvailable(SocketInfo socket)
         {
-            var exceptionMessage = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
+            var method = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
             try
             {
@@ -34,16 +34,16 @@ namespace Mivatix.Slingshot.Configurator
                         tcpClient.Close();
                         return true;
                     }
-                    catch (Exception ex2)
+                    catch (Exception connectException)
                     {
-                        SlingshotManager.LogResponse(exceptionMessage + "Exception noticed while trying to connect to socket - " + ex2.Message);
+                        SlingshotManager.LogResponse(method + "Exception noticed while trying to connect to socket - " + connectException.Message);
                         return false;
                     }
                 }
             }
             catch (Exception ex)
             {
-                SlingshotManager.LogResponse(exceptionMessage + "Exception noticed in initializing socket - " + ex.Message + "\n" + ex.StackTrace);
+                SlingshotManager.LogResponse(method + "Exception noticed in initializing socket - " + ex.Message + "\n" + ex.StackTrace);
                 return false;
             }
         }
