@@ -13,16 +13,14 @@ namespace Mivatix.Slingshot.Configurator
         {
             var md5 = MD5.Create();
             var inputBytes = Encoding.UTF8.GetBytes(input);
-            var hash = md5.ComputeHash(inputBytes);
-
-            return hash;
+            return md5.ComputeHash(inputBytes);
         }
 
         private static string AddPadding(string input)
         {
             var charsToPad = CharactersToPad(input);
-            var charstoAdd = charsToPad - input.Length;
-            for (var i = 0; i < charstoAdd; i++)
+            var charsToAdd = charsToPad - input.Length;
+            for (var i = 0; i < charsToAdd; i++)
             {
                 input += (char)0;
             }
@@ -32,13 +30,13 @@ namespace Mivatix.Slingshot.Configurator
 
         private static int CharactersToPad(string input)
         {
-            int[] blockLenghts = { 16, 32, 64, 128, 256, 512, 1024, 2048, 4096 };
-            return blockLenghts.FirstOrDefault(bit => input.Length < bit);
+            int[] blockLengths = { 16, 32, 64, 128, 256, 512, 1024, 2048, 4096 };
+            return blockLengths.FirstOrDefault(bit => input.Length < bit);
         }
 
         public static string AesMd5Encrypt(string password, string clearValue)
         {
-            var hashString = GetHash(password);
+            var key = GetHash(password);
 
             clearValue = AddPadding(clearValue);
 
@@ -53,7 +51,7 @@ namespace Mivatix.Slingshot.Configurator
 
             using (var rijndael = new RijndaelManaged())
             {
-                rijndael.Key = hashString;
+                rijndael.Key = key;
                 rijndael.Mode = CipherMode.ECB;
 
                 rijndael.BlockSize = 128;
@@ -63,9 +61,9 @@ namespace Mivatix.Slingshot.Configurator
                 {
                     using (var cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write))
                     {
-                        using (var sw = new BinaryWriter(cs))
+                        using (var bw = new BinaryWriter(cs))
                         {
-                            sw.Write(encryptedRequest);
+                            bw.Write(encryptedRequest);
                         }
                         encryptedBase64 = Convert.ToBase64String(ms.ToArray());
                     }
@@ -76,13 +74,13 @@ namespace Mivatix.Slingshot.Configurator
 
         public static string AesMd5Decrypt(string password, string encryptedPassword)
         {
-            byte[] k = GetHash(password);
+            var key = GetHash(password);
             var encryptedRequest = Convert.FromBase64String(encryptedPassword);
             byte[] decryptedRequest; 
 
             using (RijndaelManaged rijndael = new RijndaelManaged())
             {
-                rijndael.Key = k;
+                rijndael.Key = key;
                 rijndael.Mode = CipherMode.ECB;
 
                 rijndael.BlockSize = 128;
@@ -94,9 +92,9 @@ namespace Mivatix.Slingshot.Configurator
                 {
                     using (var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Write))
                     {
-                        using (var sw = new BinaryWriter(cs))
+                        using (var bw = new BinaryWriter(cs))
                         {
-                            sw.Write(encryptedRequest);
+                            bw.Write(encryptedRequest);
                         }
                         decryptedRequest = ms.ToArray();
                     }
