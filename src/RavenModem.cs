@@ -50,11 +50,11 @@ namespace Mivatix.Slingshot
                 }
                 if (current.getName().Equals("RFInformation2"))
                 {
-                    RFInformation2 rFInformation = (RFInformation2)current;
-                    this.UDP_RSSI = Convert.ToString(rFInformation.RSSI);
-                    this.UDP_Service = rFInformation.serviceType;
-                    this.UDP_Network = rFInformation.carrier;
-                    this.UDP_Roaming = Convert.ToString(rFInformation.roaming);
+                    RFInformation2 rfInformation = (RFInformation2)current;
+                    this.UDP_RSSI = Convert.ToString(rfInformation.RSSI);
+                    this.UDP_Service = rfInformation.serviceType;
+                    this.UDP_Network = rfInformation.carrier;
+                    this.UDP_Roaming = Convert.ToString(rfInformation.roaming);
                 }
             }
 

@@ -12,9 +12,9 @@ namespace Mivatix.Slingshot.UDPReceive
         public static uint byteToUint(byte byte1, byte byte2)
         {
             uint temp;
-            temp = (uint)byte2;
+            temp = byte2;
             temp <<= 1;
-            temp += (uint)byte1;
+            temp += byte1;
             return temp;
         }
         public static List<string> stringSplitter(byte[] data, int amount)
@@ -26,7 +26,7 @@ namespace Mivatix.Slingshot.UDPReceive
             {
                 // Ascii NUL: 0x00 denotes the end of a separate string.
 
-                if ((ushort)singleChar == 0x00)
+                if (singleChar == 0x00)
                 {
                     stringArray.Add(temp);
                     temp = "";

@@ -59,23 +59,23 @@ namespace Mivatix.Slingshot.UDPReceive
                     break;
                 case 1:
                     {
-                        RFInformation1 rFInformation = new RFInformation1(message, iIndex);
-                        iIndex += rFInformation.amount;
-                        this.Data.Add(rFInformation);
+                        RFInformation1 rfInformation = new RFInformation1(message, iIndex);
+                        iIndex += rfInformation.amount;
+                        this.Data.Add(rfInformation);
                         break;
                     }
                 case 2:
                     {
-                        RFInformation2 rFInformation2 = new RFInformation2(message, iIndex);
-                        iIndex += rFInformation2.amount;
-                        this.Data.Add(rFInformation2);
+                        RFInformation2 rfInformation2 = new RFInformation2(message, iIndex);
+                        iIndex += rfInformation2.amount;
+                        this.Data.Add(rfInformation2);
                         break;
                     }
                 case 3:
                     {
-                        RFInformation3 rFInformation3 = new RFInformation3(message, iIndex);
-                        iIndex += rFInformation3.amount;
-                        this.Data.Add(rFInformation3);
+                        RFInformation3 rfInformation3 = new RFInformation3(message, iIndex);
+                        iIndex += rfInformation3.amount;
+                        this.Data.Add(rfInformation3);
                         break;
                     }
             }
@@ -86,9 +86,9 @@ namespace Mivatix.Slingshot.UDPReceive
                     break;
                 case 1:
                     {
-                        IOInfo1 iOInfo = new IOInfo1(message, iIndex);
-                        iIndex += iOInfo.amount;
-                        this.Data.Add(iOInfo);
+                        IOInfo1 ioInfo = new IOInfo1(message, iIndex);
+                        iIndex += ioInfo.amount;
+                        this.Data.Add(ioInfo);
                         break;
                     }
                 case 2:
@@ -103,9 +103,9 @@ namespace Mivatix.Slingshot.UDPReceive
                     break;
                 case 1:
                     {
-                        GPSInfo1 gPSInfo = new GPSInfo1(message, iIndex);
-                        iIndex += gPSInfo.amount;
-                        this.Data.Add(gPSInfo);
+                        GPSInfo1 gpsInfo = new GPSInfo1(message, iIndex);
+                        iIndex += gpsInfo.amount;
+                        this.Data.Add(gpsInfo);
                         break;
                     }
                 case 2:
@@ -122,7 +122,7 @@ namespace Mivatix.Slingshot.UDPReceive
 
             byte[] msg;
             bool messageAdded = false;
-            bool MessageReady = false;
+            bool messageReady = false;
             int startIndex = 0;
             int endIndex = 0;
             byte[] buffer = rxBuffer.ToArray();
@@ -160,7 +160,7 @@ namespace Mivatix.Slingshot.UDPReceive
                         decomposeMessage(msg);
                         break;
                     }
-                    else if (MessageReady == true && messageAdded == false)
+                    else if (messageReady == true && messageAdded == false)
                     {
                         rxBuffer.RemoveRange(0, endIndex);
                     }

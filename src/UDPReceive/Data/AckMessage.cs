@@ -1,6 +1,3 @@
-using Mivatix.Slingshot.UDPReceive.Data;
-
-
 namespace Mivatix.Slingshot.UDPReceive.Data
 {
     class AckMessage

@@ -60,7 +60,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
                                              System.Convert.ToBoolean((message[10] >> 6) & 1),
                                              System.Convert.ToBoolean((message[10] >> 5) & 1),
                                              (message[((message[10] >> 0) & 1)]),
-                                             ((uint)(message[11] >> 0)),
+                                             message[11],
                                              System.BitConverter.ToUInt32(message, 12),
                                              (uint)System.BitConverter.ToInt16(message, 16),
                                              System.BitConverter.ToUInt32(message, 18),
@@ -134,8 +134,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
         /* Generic getter. */
         public string getName()
         {
-            var name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
 }

@@ -17,8 +17,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
         }
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
     class IOInfo2 : dataobject
@@ -36,8 +35,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
         }
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
 
@@ -57,8 +55,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
 
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
 }

@@ -34,8 +34,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
         }
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
 
 

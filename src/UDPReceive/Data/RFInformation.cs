@@ -25,8 +25,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
 
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
     class RFInformation2 : dataobject
@@ -63,8 +62,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
 
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
     class RFInformation3 : dataobject
@@ -84,8 +82,7 @@ namespace Mivatix.Slingshot.UDPReceive.Data
 
         public string getName()
         {
-            string name = this.GetType().Name;
-            return name;
+            return this.GetType().Name;
         }
     }
 }
