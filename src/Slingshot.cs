@@ -86,7 +86,7 @@ namespace Mivatix.Slingshot
                 else
                 {
                     this._modem.SocketIp = _socket.Ip;
-                    this._modem.SocketPort = int.Parse(_socket.Port); ;
+                    this._modem.SocketPort = int.Parse(_socket.Port);
                 }
 
 

@@ -189,7 +189,7 @@ namespace Mivatix.Slingshot
                     LogResponse("[ModemWorker]: Unable to socket-connect. Re-trying in 3s");
                     // Blocks the calling thread for 3 seconds before returning, so the caller can
                     // call Connect again right away without polling the modem too fast.
-                    Thread.Sleep(3000);
+                    Thread.Sleep(SleepModemThread);
 
                     return;
                 }
@@ -410,7 +410,7 @@ namespace Mivatix.Slingshot
 
         public ModemData getModemInfo()
         {
-            ModemData _ModemData = new ModemData();
+            ModemData modemData = new ModemData();
             // Diagnostics are gathered first because the copy below reads the static ModemInfo
             // that this call fills. The result is a snapshot that later gathers do not change.
             if (_modem.IsSierra == false)
@@ -422,32 +422,32 @@ namespace Mivatix.Slingshot
                 _modem.GatherDiagnosticsSierraMsci();
             }
 
-            _ModemData.Activated     = ModemInfo.Activated;
-            _ModemData.Apn           = ModemInfo.Apn;
-            _ModemData.ApnPassword   = ModemInfo.ApnPassword;
-            _ModemData.ApnUsername   = ModemInfo.ApnUsername;
-            _ModemData.Esn           = ModemInfo.Esn;
-            _ModemData.Firmware      = ModemInfo.Firmware;
-            _ModemData.Imei          = ModemInfo.Imei;
-            _ModemData.IsWifi        = ModemInfo.IsWifi;
-            _ModemData.Model         = ModemInfo.Model;
-            _ModemData.Network       = ModemInfo.Network;
-            _ModemData.Phone         = ModemInfo.Phone;
-            _ModemData.Prl           = ModemInfo.Prl;
-            _ModemData.RfModule      = ModemInfo.RfModule;
-            _ModemData.Script        = ModemInfo.Script;
-            _ModemData.Serial        = ModemInfo.Serial;
-            _ModemData.Service       = ModemInfo.Service;
-            _ModemData.Signal        = ModemInfo.Signal;
-            _ModemData.Wan           = ModemInfo.Wan;
-            _ModemData.WifiPassword  = ModemInfo.WifiPassword;
-            _ModemData.WifiSsid      = ModemInfo.WifiSsid;
-            _ModemData.Mode          = ModemInfo.Mode;
-            _ModemData.Band          = ModemInfo.Band;
-            _ModemData.Roam          = ModemInfo.Roam;
-            _ModemData.Baud          = ModemInfo.Baud;
+            modemData.Activated     = ModemInfo.Activated;
+            modemData.Apn           = ModemInfo.Apn;
+            modemData.ApnPassword   = ModemInfo.ApnPassword;
+            modemData.ApnUsername   = ModemInfo.ApnUsername;
+            modemData.Esn           = ModemInfo.Esn;
+            modemData.Firmware      = ModemInfo.Firmware;
+            modemData.Imei          = ModemInfo.Imei;
+            modemData.IsWifi        = ModemInfo.IsWifi;
+            modemData.Model         = ModemInfo.Model;
+            modemData.Network       = ModemInfo.Network;
+            modemData.Phone         = ModemInfo.Phone;
+            modemData.Prl           = ModemInfo.Prl;
+            modemData.RfModule      = ModemInfo.RfModule;
+            modemData.Script        = ModemInfo.Script;
+            modemData.Serial        = ModemInfo.Serial;
+            modemData.Service       = ModemInfo.Service;
+            modemData.Signal        = ModemInfo.Signal;
+            modemData.Wan           = ModemInfo.Wan;
+            modemData.WifiPassword  = ModemInfo.WifiPassword;
+            modemData.WifiSsid      = ModemInfo.WifiSsid;
+            modemData.Mode          = ModemInfo.Mode;
+            modemData.Band          = ModemInfo.Band;
+            modemData.Roam          = ModemInfo.Roam;
+            modemData.Baud          = ModemInfo.Baud;
 
-            return _ModemData;   
+            return modemData;   
         }
 
 

@@ -16,9 +16,8 @@ namespace Mivatix.Slingshot.Configurator
         {
             var mName = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
             SocketInfo foundFirstSocket = null;
-            foreach (var socket in socketList)
+            foreach (var socketInfo in socketList)
             {
-                var socketInfo = socket;
                 Interlocked.Increment(ref _threadCounter);
                 ThreadPool.QueueUserWorkItem(SocketReachable, socketInfo);
 
@@ -34,10 +33,8 @@ namespace Mivatix.Slingshot.Configurator
                 }
                 else
                 {
-                    foreach (var socketWithCorrectId in socketList.Where(sock => sock.Id == _connectableSocketId))
+                    foreach (var socketInfo in socketList.Where(sock => sock.Id == _connectableSocketId))
                     {
-                        var socketInfo = socketWithCorrectId;
-
                         SlingshotManager.LogResponse(mName + "Configurator can use socket " + socketInfo.Ip + ":" +
                                                      socketInfo.Port + " with Id " + socketInfo.Id);
                         foundFirstSocket = socketInfo;
