@@ -122,7 +122,6 @@ namespace Mivatix.Slingshot.Configurator
         {
             var mName = "[" + MethodBase.GetCurrentMethod().Name + "]: ";
 
-            var waitMicroseconds = waitSeconds*1000*1000;
             var strMessage = message;
             if (isSendingPassword)
             {
@@ -308,8 +307,7 @@ namespace Mivatix.Slingshot.Configurator
                 return CheckForNoPassword(sb);
             }
 
-            var returnMsg = sb.ToString();
-            return returnMsg;
+            return sb.ToString();
         }
 
         private static void TrapExitMessage(string message,
